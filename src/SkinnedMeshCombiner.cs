@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Merges every child skinned mesh into one mesh with one packed texture on this object.
+/// </summary>
+public class SkinnedMeshCombiner : MonoBehaviour {
+    void Start() {
+        Combine();
+    }
+
+    void Combine() {
+        SkinnedMeshRenderer[] skinnedMeshFilters = GetComponentsInChildren<SkinnedMeshRenderer>();
+        // BoneWeight list
+        List<Transform> boneList = new List<Transform>();
+        List<BoneWeight> boneWeights = new List<BoneWeight>();
+
+        List <CombineInstance> combineInstances = new List<CombineInstance> ();
+        List <Texture2D> textures = new List<Texture2D>();
+        int subMeshCount = 0;
+        foreach (var sf in skinnedMeshFilters)
+        {
+            // Counts submeshes, but the vertex array below is filled per renderer.
+            subMeshCount= subMeshCount + sf.sharedMesh.subMeshCount;
+        }
+        int[] vertices = new int[subMeshCount];
+        int b = 0;
+        for (int i = 0; i < skinnedMeshFilters.Length; i++) {
+            SkinnedMeshRenderer SmeshRenderer = skinnedMeshFilters[i];
+            BoneWeight[] sourceWeights = SmeshRenderer.sharedMesh.boneWeights;
+            foreach (var sourceWeight in sourceWeights) {
+                BoneWeight bw = sourceWeight;
+                // Shifts bone indices by the number of bones collected so far. For example, after
+                // a mesh with 20 bones, the next mesh's bone 0 becomes 20.
+                bw.boneIndex0 += b; 
+                bw.boneIndex1 += b; 
+                bw.boneIndex2 += b; 
+                bw.boneIndex3 += b; 
+                boneWeights.Add(bw);
+            }
+            b += SmeshRenderer.bones.Length;
+            foreach (var bone in SmeshRenderer.bones)
+                boneList.Add(bone);
+
+            // A renderer with no texture adds no entry, which misaligns the packed rects against
+            // mesh order.
+            if (SmeshRenderer.material.mainTexture != null)
+            {
+                textures.Add(SmeshRenderer.GetComponent<Renderer>().material.mainTexture as Texture2D);
+            }
+            CombineInstance ci = new CombineInstance();
+            ci.mesh = SmeshRenderer.sharedMesh;
+            vertices[i] = ci.mesh.vertexCount;
+            ci.transform = SmeshRenderer.transform.localToWorldMatrix;
+            combineInstances.Add(ci);
+            Destroy(SmeshRenderer.gameObject);
+        }
+        //bindPoses
+        List<Matrix4x4> bindPoses = new List<Matrix4x4>();
+        for (int i = 0; i < boneList.Count; i++) {
+            // Bind poses use each bone's current pose, so the merge must happen while the
+            // character is in its reset transform.
+            bindPoses.Add(boneList[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+        }
+        SkinnedMeshRenderer r = gameObject.AddComponent<SkinnedMeshRenderer>();
+        r.sharedMesh = new Mesh();
+        // Merging into a single submesh means one material can cover the whole character.
+        r.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true);
+        //Texuring
+        Texture2D texture = new Texture2D(128, 128);
+        // Padding 0. The texture grows beyond 128 as needed, up to the default maximum size.
+        Rect[] packingResult = texture.PackTextures(textures.ToArray(), 0);
+
+        Vector2[] uvs = r.sharedMesh.uv;
+        Vector2[] uvs1 = new Vector2[uvs.Length];
+
+        int j1 = 0;
+        int j = 0;
+        for (int i = 0; i < uvs1.Length; i++)
+        {
+            // Moves to the next source mesh once its vertex count is passed. For example, with
+            // counts 100 and 50, vertices 100 to 149 use rect 1.
+            if (i >= vertices[j1]+j)
+            {
+                j = j + vertices[j1];
+                j1 = j1+1;
+            }
+            // Remaps the original 0–1 UVs into that mesh's rectangle in the atlas.
+            uvs1[i].x = Mathf.Lerp(packingResult[j1].xMin, packingResult[j1].xMax, uvs[i].x);
+            uvs1[i].y = Mathf.Lerp(packingResult[j1].yMin, packingResult[j1].yMax, uvs[i].y);
+        }
+        Material mat = Resources.Load("_matMale") as Material;
+        // Changes the shared loaded material asset, so every user of _matMale gets this texture.
+        mat.mainTexture = texture;
+        r.sharedMesh.uv = uvs1;
+        r.sharedMaterial = mat; 
+        r.bones = boneList.ToArray();
+        r.sharedMesh.boneWeights = boneWeights.ToArray();
+        r.sharedMesh.bindposes = bindPoses.ToArray();
+        r.sharedMesh.RecalculateBounds();
+    }
+}
