@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// A drift must last over 0.25 s before points accrue. Three seconds after it stops, the UI fades

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using System.Xml;
 /// <summary>
 /// Sets ad frequency from the remote list's entry whose "isim" equals the product name. Levels 1 to
