@@ -46,7 +46,7 @@ public abstract class GameTest : IDisposable
         {
             int seen = Host.Log.Count;
             Host.Step(deltaTime);
-            Assert.DoesNotContain(Host.Log.Skip(seen), l => l.StartsWith("Error: Exception"));
+            Assert.Equal("", string.Join("\n", Host.Log.Skip(seen).Where(l => l.StartsWith("Error: Exception"))));
         }
     }
 
