@@ -67,7 +67,7 @@ public class Admob_Ads : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-
+        TimeInterstitial();
     }
 
     /// <summary>
