@@ -14,8 +14,7 @@ public class Characters : MonoBehaviour
     //Bu fonksiyon her karakterde çağırılan bool değerini true yapar.
     public void AllHumanJump()
     {
-        // This flag is static and shared by every HumanController. It is cleared by the jump it
-        // triggers.
+        // This flag is static and shared by every HumanController; each of them jumps once for it.
         HumanController.JumpBool = true;
     }
 }

@@ -26,6 +26,10 @@ public class HumanController : MonoBehaviour
     Vector3 movementVector = Vector3.zero;
     public static int SelectedCar = 0;
     public static bool JumpBool;
+    // Each raise of JumpBool is counted, so every controller jumps once for it, not only the first
+    // to read it.
+    static int jumps;
+    int jumpsDone;
     public static Material bodyMaterial;
     public static GameObject carBody_Obj;
     public GameObject CarSpawn_Obj;
@@ -38,6 +42,7 @@ public class HumanController : MonoBehaviour
     void Start()
     {
         CarCount = PlayerPrefsX.GetBoolArray("SellBuy_CarSelect").Length;
+        jumpsDone = jumps;
         SceneName = Application.loadedLevelName;
 
         _transform = GetComponent<Transform>();
@@ -57,6 +62,7 @@ public class HumanController : MonoBehaviour
     void Update()
     {
         print(SelectedCar);
+        if (JumpBool) { JumpBool = false; jumps++; }
         // Input and jumps are read only while grounded. In the air the last horizontal movement
         // carries on.
         if (controller.isGrounded)
@@ -71,19 +77,20 @@ public class HumanController : MonoBehaviour
             // Near-zero input is skipped, so forward is never set from a zero vector.
             if (inputVector.sqrMagnitude > 0.001f)
             {
-                // Movement is camera-relative. Y is flattened so a tilted camera neither slows nor
-                // lifts the walk.
+                // Movement is camera-relative. Y is flattened and the input's length restored, so a
+                // tilted camera neither slows nor lifts the walk.
                 movementVector = _mainCameraTransform.TransformDirection(inputVector);
                 movementVector.y = 0;
+                movementVector = movementVector.normalized * inputVector.magnitude;
                 _transform.forward = movementVector;
                 movementVector *= speed;
             }
             // The blend is 0 when idle and 1 at unit-length input.
             HumanAnimator.SetFloat("Blend", movementVector.magnitude / speed);
 
-            if (JumpBool)
+            if (jumpsDone != jumps)
             {
-                JumpBool = false;
+                jumpsDone = jumps;
                 // inputVector.y doubles as vertical velocity. With gravity 20, a jump speed of 8
                 // peaks after 0.4 s.
                 inputVector.y = jumpSpeed;
