@@ -14,4 +14,7 @@ public class Phone : MonoBehaviour
         isOpenPhone = !PhonePanel.activeSelf;
         PhonePanel.SetActive(isOpenPhone);
     }
+
+    // Hidden with the phone system (Enter, a scene change), the phone is no longer open.
+    void OnDisable() => isOpenPhone = false;
 }
