@@ -212,7 +212,7 @@ namespace UnityEngine
         /// <summary>One physics step: bodies move by their velocity, then trigger enters and exits are sent.</summary>
         internal static void Simulate()
         {
-            foreach (Rigidbody r in World.LiveObjects().SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic).ToList())
+            foreach (Rigidbody r in World.LiveObjects().SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic && r.gameObject.activeInHierarchy).ToList())
                 r.transform.position += r.velocity * Time.deltaTime;
             List<Collider> live = Live().ToList();
             touching.RemoveWhere(p => !live.Contains(p.Item1) || !live.Contains(p.Item2));
