@@ -6,7 +6,6 @@ using UnityEngine;
 public static class PlayerPrefsX
 {
     public static bool GetBool(string name) => PlayerPrefs.GetInt(name) == 1;
-    public static bool GetBool(string name, bool defaultValue) => PlayerPrefs.HasKey(name) ? GetBool(name) : defaultValue;
     public static bool SetBool(string name, bool value)
     {
         PlayerPrefs.SetInt(name, value ? 1 : 0);

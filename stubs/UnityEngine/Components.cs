@@ -28,7 +28,7 @@ namespace UnityEngine
     {
         RuntimeAnimatorController controller;
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        Dictionary<AvatarIKGoal, (float pw, float rw, Vector3 p, Quaternion r)> ik = new Dictionary<AvatarIKGoal, (float, float, Vector3, Quaternion)>();
+        Dictionary<AvatarIKGoal, (float weight, Vector3 position)> ik = new Dictionary<AvatarIKGoal, (float, Vector3)>();
         string state;
 
         public float speed { get; set; } = 1;
@@ -37,7 +37,7 @@ namespace UnityEngine
             get => controller;
             set { controller = value; parameters.Clear(); state = null; }
         }
-        internal override void Cloned() { parameters = new Dictionary<string, object>(parameters); ik = new Dictionary<AvatarIKGoal, (float, float, Vector3, Quaternion)>(); }
+        internal override void Cloned() { parameters = new Dictionary<string, object>(parameters); ik = new Dictionary<AvatarIKGoal, (float, Vector3)>(); }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
@@ -46,40 +46,30 @@ namespace UnityEngine
         public void Play(string stateName) => state = stateName;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
 
-        (float pw, float rw, Vector3 p, Quaternion r) Goal(AvatarIKGoal g) => ik.TryGetValue(g, out var v) ? v : (0, 0, Vector3.zero, Quaternion.identity);
-        public void SetIKPositionWeight(AvatarIKGoal goal, float value) { var v = Goal(goal); v.pw = value; ik[goal] = v; }
-        public void SetIKRotationWeight(AvatarIKGoal goal, float value) { var v = Goal(goal); v.rw = value; ik[goal] = v; }
-        public void SetIKPosition(AvatarIKGoal goal, Vector3 position) { var v = Goal(goal); v.p = position; ik[goal] = v; }
-        public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { var v = Goal(goal); v.r = rotation; ik[goal] = v; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) => Goal(goal).pw;
-        public float GetIKRotationWeight(AvatarIKGoal goal) => Goal(goal).rw;
-        public Vector3 GetIKPosition(AvatarIKGoal goal) => Goal(goal).p;
-        public Quaternion GetIKRotation(AvatarIKGoal goal) => Goal(goal).r;
+        (float weight, Vector3 position) Goal(AvatarIKGoal g) => ik.TryGetValue(g, out var v) ? v : (0, Vector3.zero);
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ik[goal] = (value, Goal(goal).position);
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 position) => ik[goal] = (Goal(goal).weight, position);
+        public float GetIKPositionWeight(AvatarIKGoal goal) => Goal(goal).weight;
+        public Vector3 GetIKPosition(AvatarIKGoal goal) => Goal(goal).position;
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
+        public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { }
         public void SetLookAtWeight(float weight) { }
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
         public void SetBoneLocalRotation(HumanBodyBones humanBoneId, Quaternion rotation) { }
     }
 
-    public class AudioClip : Object { }
-
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     /// <summary>A real HTTP GET, through HttpClient's proxy setting; a coroutine that yields it waits for the answer.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         readonly System.Threading.Tasks.Task<byte[]> request;
-        public string url { get; }
-
         public WWW(string url)
         {
-            this.url = url;
             request = Get(url);
         }
 
@@ -92,10 +82,8 @@ namespace UnityEngine
         }
 
         internal void Finish() { try { request.Wait(); } catch (Exception) { } }
-        public bool isDone => request.IsCompleted;
         public string error { get { Finish(); return request.IsFaulted ? request.Exception.GetBaseException().Message : null; } }
         public byte[] bytes { get { Finish(); return request.IsFaulted ? new byte[0] : request.Result; } }
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture
         {
             get
@@ -105,7 +93,6 @@ namespace UnityEngine
                 return t;
             }
         }
-        public void Dispose() { }
     }
 }
 
@@ -123,7 +110,6 @@ namespace UnityEngine.AI
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
         public Vector3 destination { get; set; }
-        public bool hasPath => path;
         public NavMeshPathStatus pathStatus => path ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
         public float remainingDistance => path ? Vector3.Distance(transform.position, destination) : 0;
         public Vector3 desiredVelocity => path && !isStopped && remainingDistance > stoppingDistance ? (destination - transform.position).normalized * speed : Vector3.zero;
@@ -137,7 +123,6 @@ namespace UnityEngine.AI
             return ground;
         }
         public void Stop() => isStopped = true;
-        public void Resume() => isStopped = false;
         internal override void RunningChanged() { path = false; isStopped = false; }
 
         void IEngineUpdate.EngineUpdate()
@@ -181,7 +166,7 @@ namespace UnityEngine.UI
     public class Image : Graphic { public Sprite sprite { get; set; } }
 
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : UIBehaviour { public bool interactable { get; set; } = true; }
+    public class Selectable : UIBehaviour { }
 
     public class Button : Selectable { }
 

@@ -144,7 +144,6 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.BeginFrame();
@@ -288,13 +287,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public class AsyncOperation : YieldInstruction { public bool isDone => true; }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Time
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
@@ -303,7 +301,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Write(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Write("Warning: " + message);
         public static void LogError(object message) => Host.Write("Error: " + message);
     }
 
@@ -335,7 +332,7 @@ namespace UnityEngine
             foreach (string[] f in File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(f => f.Length == 3))
             {
                 string v = Uri.UnescapeDataString(f[2]);
-                prefs[Uri.UnescapeDataString(f[0])] = f[1] == "i" ? int.Parse(v) : f[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                prefs[Uri.UnescapeDataString(f[0])] = f[1] == "i" ? int.Parse(v) : (object)v;
             }
         }
 
@@ -348,15 +345,12 @@ namespace UnityEngine
         }
 
         public static void Save() => File.WriteAllLines(FilePath, prefs.Select(p => Uri.EscapeDataString(p.Key) + "\t" +
-            (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
+            (p.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
     }
 
     /// <summary>Blank placeholder assets under Resources/ beside the game: .mat, .controller, and .prefab (one component type a line).</summary>
@@ -387,14 +381,6 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public Vector2 position;
-        public TouchPhase phase;
-        public int fingerId;
-    }
-
     /// <summary>Input as the host gives it: one pointer (a finger that is also mouse button 0) and named axes.</summary>
     public static class Input
     {
@@ -414,11 +400,9 @@ namespace UnityEngine
         }
 
         public static int touchCount => pressed || up ? 1 : 0;
-        public static Touch GetTouch(int index) => new Touch { position = position, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Moved };
         public static Vector3 mousePosition => position;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && pressed;
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
     }
 }
@@ -436,7 +420,6 @@ namespace UnityEngine.SceneManagement
     {
         internal static Scene active;
         public static Scene GetActiveScene() => active;
-        public static int sceneCountInBuildSettings => ProjectSettings.Scenes.Length;
 
         /// <summary>Loads at the end of the frame; a scene that is not in the build list is refused.</summary>
         public static void LoadScene(string sceneName)

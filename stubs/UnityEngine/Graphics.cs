@@ -13,7 +13,7 @@ namespace UnityEngine
     public struct BoneWeight
     {
         public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
+        public float weight0;
     }
 
     public struct CombineInstance
@@ -26,7 +26,6 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles { get; set; } = new int[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
@@ -46,7 +45,6 @@ namespace UnityEngine
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
         {
             var verts = new List<Vector3>();
-            var norms = new List<Vector3>();
             var uvs = new List<Vector2>();
             var tris = new List<int>();
             var weights = new List<BoneWeight>();
@@ -58,14 +56,12 @@ namespace UnityEngine
                 Matrix4x4 mat = useMatrices ? combine[i].transform : Matrix4x4.identity;
                 int offset = verts.Count;
                 verts.AddRange(m.vertices.Select(v => mat.MultiplyPoint3x4(v)));
-                norms.AddRange(m.normals.Select(n => mat.MultiplyVector(n).normalized));
                 uvs.AddRange(m.uv.Length == m.vertexCount ? m.uv : new Vector2[m.vertexCount]);
                 tris.AddRange(m.triangles.Select(t => t + offset));
                 weights.AddRange(m.boneWeights);
                 used++;
             }
             vertices = verts.ToArray();
-            normals = norms.Count == verts.Count ? norms.ToArray() : new Vector3[0];
             uv = uvs.ToArray();
             triangles = tris.ToArray();
             boneWeights = weights.Count == verts.Count ? weights.ToArray() : new BoneWeight[0];
@@ -103,7 +99,6 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
         public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
         public void SetPixels32(Color32[] colors) => Array.Copy(colors, pixels, pixels.Length);
         public void Apply() { }
 
@@ -280,10 +275,7 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -299,10 +291,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
     public class Renderer : Component

@@ -20,7 +20,6 @@ namespace UnityEngine
         public Vector2 textureCoord { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public class Collider : Component
@@ -95,7 +94,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         internal override void Added() => sharedMesh = GetComponent<MeshFilter>()?.sharedMesh;
         internal override Bounds LocalBox => sharedMesh?.bounds ?? new Bounds();
 
@@ -171,7 +169,6 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1;
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
