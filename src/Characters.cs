@@ -14,7 +14,7 @@ public class Characters : MonoBehaviour
     //Bu fonksiyon her karakterde çağırılan bool değerini true yapar.
     public void AllHumanJump()
     {
-        // This flag is static and shared by every HumanController; each of them jumps once for it.
+        // This flag is static and shared by every HumanController; each grounded one jumps for it.
         HumanController.JumpBool = true;
     }
 }

@@ -26,10 +26,6 @@ public class HumanController : MonoBehaviour
     Vector3 movementVector = Vector3.zero;
     public static int SelectedCar = 0;
     public static bool JumpBool;
-    // Each raise of JumpBool is counted, so every controller jumps once for it, not only the first
-    // to read it.
-    static int jumps;
-    int jumpsDone;
     public static Material bodyMaterial;
     public static GameObject carBody_Obj;
     public GameObject CarSpawn_Obj;
@@ -42,7 +38,6 @@ public class HumanController : MonoBehaviour
     void Start()
     {
         CarCount = PlayerPrefsX.GetBoolArray("SellBuy_CarSelect").Length;
-        jumpsDone = jumps;
         SceneName = Application.loadedLevelName;
 
         _transform = GetComponent<Transform>();
@@ -62,7 +57,6 @@ public class HumanController : MonoBehaviour
     void Update()
     {
         print(SelectedCar);
-        if (JumpBool) { JumpBool = false; jumps++; }
         // Input and jumps are read only while grounded. In the air the last horizontal movement
         // carries on.
         if (controller.isGrounded)
@@ -88,9 +82,8 @@ public class HumanController : MonoBehaviour
             // The blend is 0 when idle and 1 at unit-length input.
             HumanAnimator.SetFloat("Blend", movementVector.magnitude / speed);
 
-            if (jumpsDone != jumps)
+            if (JumpBool)
             {
-                jumpsDone = jumps;
                 // inputVector.y doubles as vertical velocity. With gravity 20, a jump speed of 8
                 // peaks after 0.4 s.
                 inputVector.y = jumpSpeed;
@@ -101,6 +94,12 @@ public class HumanController : MonoBehaviour
         // keeps reporting contact.
         inputVector.y -= gravity * Time.deltaTime;
         controller.Move((movementVector + new Vector3(0, inputVector.y, 0)) * Time.deltaTime);
+    }
+
+    // JumpBool is cleared only after every controller's Update, so each grounded one jumps for it.
+    void LateUpdate()
+    {
+        JumpBool = false;
     }
 
     void OnTriggerEnter(Collider col)
