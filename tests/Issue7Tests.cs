@@ -201,16 +201,12 @@ public class Issue7Tests : GarageScene
         Frames(10);
         bool on = GlobalProjectorManager.Get().ShadowsOn;
         Host.ScreenSize(800, 600);
-        try
+        Assert.Equal(new[] { on, !on }, new[] { 1180, 700 }.Select(x =>
         {
-            Assert.Equal(new[] { on, !on }, new[] { 1180, 700 }.Select(x =>
-            {
-                Host.ClickGUI(new Vector2(x, 60));
-                Frames();
-                return GlobalProjectorManager.Get().ShadowsOn;
-            }).ToArray());
-        }
-        finally { Host.ScreenSize(1280, 720); }
+            Host.ClickGUI(new Vector2(x, 60));
+            Frames();
+            return GlobalProjectorManager.Get().ShadowsOn;
+        }).ToArray());
         cubes[1].gameObject.SetActive(false);
         Host.ClickGUI(new Vector2(20, 20));
         Frames();

@@ -34,6 +34,7 @@ namespace UnityEngine
             Log.Clear();
             Time.time = 0; Time.frameCount = 0; Time.timeScale = 1;
             Input.Reset();
+            ScreenSize(1280, 720);
             Application.persistentDataPath = persistentDataPath;
             Directory.CreateDirectory(persistentDataPath);
             PlayerPrefs.Load();
@@ -306,8 +307,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1280;
-        public static int height { get; internal set; } = 720;
+        public static int width { get; internal set; }
+        public static int height { get; internal set; }
     }
 
     public static class Application
