@@ -6,7 +6,7 @@ public class BlackScreen : MonoBehaviour
 {
 	Image Black;
 	public static string SceneName;
-	public static float ColorTime;
+	public float ColorTime;
 
 	bool isLoadedScene;
 	private AsyncOperation async;

@@ -212,6 +212,21 @@ public class Issue4Tests : GarageScene
     }
 
     [Fact]
+    public void AFadeStartedDuringAFadeInKeepsItsOwnTimeAndLoadsAtTwo()
+    {
+        Build();
+        var fadeIn = Make("FadeIn", null, typeof(Image), typeof(BlackScreen)).GetComponent<BlackScreen>();
+        fadeIn.reverse = true;
+        Frames(24, 0.25f);
+        menu.OpenScene(Add<Button>("Forest"));
+        Frames(6, 0.25f);
+        Assert.True(fadeIn == null);
+        Assert.False(Logged("LoadScene"));
+        Frames(2, 0.25f);
+        Assert.Equal("Forest", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void LookCarShowsTheModelInItsColourBuyCarBuysItWithEnoughMoneyAndCloseCarUndoes()
     {
         Build();
