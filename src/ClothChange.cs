@@ -122,7 +122,8 @@ public class ClothChange : MonoBehaviour {
             // Removing the last two characters turns "Hats_2" into "Hats". This only works when
             // the number is a single digit.
             string deleteNumber = passiveClothes[i].Remove(passiveClothes[i].Length - 2);
-            if (!deleteNumber.Contains("Body")) {
+            // Only the category's saved piece clears its saved index; hiding another leaves it.
+            if (!deleteNumber.Contains("Body") && passiveClothes[i] == deleteNumber + "_" + (PlayerPrefs.GetInt(deleteNumber) + 1)) {
                 // Saving 3 points the category past its pieces in a 3-piece set, so GetClothes
                 // shows none of them on the next load.
                 PlayerPrefs.SetInt(deleteNumber, 3);

@@ -42,16 +42,20 @@ public class SkinnedMeshCombiner : MonoBehaviour {
             foreach (var bone in SmeshRenderer.bones)
                 boneList.Add(bone);
 
-            // A renderer with no texture adds no entry, which misaligns the packed rects against
-            // mesh order.
+            // A renderer with no texture adds a white one, so the packed rects keep mesh order.
             if (SmeshRenderer.material.mainTexture != null)
             {
                 textures.Add(SmeshRenderer.GetComponent<Renderer>().material.mainTexture as Texture2D);
             }
+            else
+            {
+                textures.Add(Texture2D.whiteTexture);
+            }
             CombineInstance ci = new CombineInstance();
             ci.mesh = SmeshRenderer.sharedMesh;
             vertices[i] = ci.mesh.vertexCount;
-            ci.transform = SmeshRenderer.transform.localToWorldMatrix;
+            // The merged mesh lies in this object's local space, as its bind poses take it.
+            ci.transform = transform.worldToLocalMatrix * SmeshRenderer.transform.localToWorldMatrix;
             combineInstances.Add(ci);
             Destroy(SmeshRenderer.gameObject);
         }
@@ -59,8 +63,8 @@ public class SkinnedMeshCombiner : MonoBehaviour {
         List<Matrix4x4> bindPoses = new List<Matrix4x4>();
         for (int i = 0; i < boneList.Count; i++) {
             // Bind poses use each bone's current pose, so the merge must happen while the
-            // character is in its reset transform.
-            bindPoses.Add(boneList[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+            // character is in its reset pose.
+            bindPoses.Add(boneList[i].worldToLocalMatrix * transform.localToWorldMatrix);
         }
         SkinnedMeshRenderer r = gameObject.AddComponent<SkinnedMeshRenderer>();
         r.sharedMesh = new Mesh();

@@ -27,6 +27,9 @@ public class Issue3OutfitTests : GameTest
         Change("Tops");
         Assert.Equal(0, PlayerPrefs.GetInt("Tops"));
         Assert.True(Shown("Tops_1") && !Shown("Tops_3") && !Shown("Body_1") && Shown("Body_Arm_1"));
+        // Hairs_1 hides Hats_2 and Hats_3; the worn Hats_1 stays, and stays saved.
+        Change("Hairs");
+        Assert.True(Shown("Hats_1") && Shown("Hairs_1") && PlayerPrefs.GetInt("Hats") == 0);
     }
 
     [Fact]
@@ -84,7 +87,13 @@ public class Issue3OutfitTests : GameTest
     public void InAMapTheShownPiecesMergeIntoOneSkinnedMeshWithOnePackedTexture()
     {
         ClothChange change = null;
-        Host.SceneLoaded = scene => change = Dressed("MainMale");
+        int bare = 0;
+        Host.SceneLoaded = scene =>
+        {
+            change = Dressed("MainMale");
+            var beard = change.GetComponentsInChildren<SkinnedMeshRenderer>(true).First(r => r.name == "Beards_2");
+            (bare, beard.sharedMaterial.mainTexture) = ((int)beard.transform.localPosition.x, null);
+        };
         SceneManager.LoadScene("City");
         Frames(2);
         GameObject human = change.gameObject;
@@ -103,7 +112,8 @@ public class Issue3OutfitTests : GameTest
             Assert.Equal("Bone" + (int)mesh.vertices[v].x, merged.bones[mesh.boneWeights[v].boneIndex0].name);
             Vector2 uv = mesh.uv[v];
             Color32 texel = atlas.GetPixel((int)(uv.x * atlas.width), (int)(uv.y * atlas.height));
-            Assert.Equal((byte)mesh.vertices[v].x, texel.r);
+            // A piece with no texture gets a white rect of its own.
+            Assert.Equal((int)mesh.vertices[v].x == bare ? 255 : (byte)mesh.vertices[v].x, texel.r);
         }
         Assert.Equal(9, mesh.vertices.Select(p => (int)p.x).Distinct().Count());
         Assert.Same(change.reflectionProbe.transform, merged.probeAnchor);
@@ -119,12 +129,23 @@ public class Issue3OutfitTests : GameTest
     public void InAGarageTheMergedCharacterIsPlacedAndHiddenAndTheFreeWalkerGetsNoDriverController()
     {
         ClothChange change = null;
-        Host.SceneLoaded = scene => change = Dressed("MainMale_Free");
+        Host.SceneLoaded = scene => (change = Dressed("MainMale_Free")).transform.position = new Vector3(3, 0, 0);
         SceneManager.LoadScene("Garage");
         Frames(2);
         Assert.False(change.gameObject.activeSelf);
         Assert.Equal(new Vector3(5, 1, 2), change.transform.position);
-        Assert.Equal(27, change.transform.Find("Male").GetComponent<SkinnedMeshRenderer>().sharedMesh.vertexCount);
+        var merged = change.transform.Find("Male").GetComponent<SkinnedMeshRenderer>();
+        Mesh mesh = merged.sharedMesh;
+        Assert.Equal(27, mesh.vertexCount);
+        // Merged away from the origin, then moved: the mesh lies in Male's space, piece k at k along
+        // x, and the bones skin each vertex where it lies.
+        for (int v = 0; v < 27; v++)
+        {
+            int b = mesh.boneWeights[v].boneIndex0;
+            Assert.Equal("Bone" + (int)mesh.vertices[v].x, merged.bones[b].name);
+            Vector3 skinned = (merged.bones[b].localToWorldMatrix * mesh.bindposes[b]).MultiplyPoint3x4(mesh.vertices[v]);
+            Assert.True(Vector3.Distance(merged.transform.TransformPoint(mesh.vertices[v]), skinned) < 1e-3f);
+        }
 
         SceneManager.LoadScene("Forest");
         Frames(2);

@@ -82,6 +82,9 @@ namespace UnityEngine
     {
         internal Color32[] pixels;
         public TextureFormat format { get; private set; }
+        static Texture2D white;
+        /// <summary>One small all-white texture, shared.</summary>
+        public static Texture2D whiteTexture => white ??= new Texture2D(4, 4) { pixels = Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray() };
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
