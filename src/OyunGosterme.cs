@@ -35,12 +35,12 @@ public class OyunGosterme : MonoBehaviour
     {
         if (isInternet)
         {
-            // isInternet is cleared after one pass, so each successful probe builds the list only
-            // once.
+            // isInternet is cleared before the pass, so each successful probe builds the list only
+            // once, and a list that cannot be read is not fetched again every frame.
+            isInternet = false;
             XmlData();
             LoadButonKlonlama();
             StartCoroutine(ResimYukleme());
-            isInternet = false;
         }
     }
  

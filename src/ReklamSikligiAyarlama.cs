@@ -27,11 +27,11 @@ public class ReklamSikligiAyarlama : MonoBehaviour
     {
         if (isInternet)
         {
+            isInternet = false;
             XmlLoad();
             ReklamZamanAyari();
             BannerReklamAyari();
             VideoReklamAyari();
-            isInternet = false;
         }
     }
     IEnumerator internetCheck()

@@ -126,7 +126,7 @@ public class Issue6Tests : GarageScene, IDisposable
         }
     }
 
-    OyunGosterme Panel()
+    OyunGosterme Panel(int frames = 4)
     {
         GameObject panel = Make("GamesPanel");
         panel.SetActive(false);
@@ -140,8 +140,20 @@ public class Issue6Tests : GarageScene, IDisposable
         games.loadingPrefab = Prefab("LoadingButton", typeof(Image));
         // The panel's open button.
         games.GamesPanel(true);
-        Frames(4);
+        Frames(frames);
         return games;
+    }
+
+    [Fact]
+    public void AListThatCannotBeReadIsTriedOnceNotEveryFrame()
+    {
+        // The product's level is no number, and the other game has no name.
+        List(Game(Application.productName, "a.png", Site, 3).Replace(">3<", ">x<"), "<Oyun/>");
+        Add<Ads>("AdLevel");
+        Panel(0);
+        for (int i = 0; i < 10; i++) Host.Step(0.02f);
+        Assert.Equal(1, Count("Exception in ReklamSikligiAyarlama.Update"));
+        Assert.Equal(1, Count("Exception in OyunGosterme.Update"));
     }
 
     [Fact]
