@@ -170,8 +170,8 @@ public class TexturePainter : MonoBehaviour
 
     #region TextureLoad
     /// <summary>
-    /// RGB24 drops the canvas alpha; the previous texture object is no longer referenced by the
-    /// material.
+    /// RGB24 drops the canvas alpha; the previous baked texture is destroyed, the car's own one
+    /// kept. Baked stamps leave the undo lists, and a stroke still going on starts again at 0.
     /// </summary>
     public void LoadTexture() //Brushlar biterken ve GeriAl yapılırken bu fonksiyon çalışır. Her Brush/Decal eklendiğinde bu fonksiyondan geçer, apply yapar
     {
@@ -185,6 +185,8 @@ public class TexturePainter : MonoBehaviour
         tex.Apply();
 
         RenderTexture.active = null;
+        if (baseMaterial.mainTexture != PaintCar.originalTex)
+            Destroy(baseMaterial.mainTexture);
         baseMaterial.mainTexture = tex;
 
         // Destroy is deferred to frame end, so removing children while iterating is fine.
@@ -192,6 +194,11 @@ public class TexturePainter : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
+        brushSayisi = 0;
+        brushList.Clear();
+        silmeAraligi.Clear();
+        if (isDoAction)
+            silmeAraligi.Add(0);
 
         Invoke("ShowCursor", .1f);
     }

@@ -338,6 +338,12 @@ public class Issue4Tests : GarageScene
         Frames(11);
         Assert.Equal(0, container.transform.childCount);
         Assert.Equal(64, painter.baseMaterial.mainTexture.width);
+        // Baked stamps leave the undo list; the next bake releases the last baked texture, not the car's.
+        Assert.Empty(painter.brushList);
+        var baked = painter.baseMaterial.mainTexture;
+        painter.SaveTexture();
+        Frames(6);
+        Assert.True(baked == null && tex != null);
         painter.AllRemoveBrushes();
 
         var size = Add<Slider>("Size");
@@ -374,6 +380,16 @@ public class Issue4Tests : GarageScene
         Touch(Vector2.zero);
         Assert.Equal(2, container.transform.childCount);
         painter.AllRemoveBrushes();
+        Frames();
+        Assert.Equal(0, container.transform.childCount);
+
+        // A stroke held through a bake undoes its stamps since the bake.
+        Host.Pointer(Upper);
+        Frames(790);
+        Host.Pointer(null);
+        Frames();
+        Assert.True(container.transform.childCount > 0);
+        painter.RemoveLastBrushes();
         Frames();
         Assert.Equal(0, container.transform.childCount);
     }
