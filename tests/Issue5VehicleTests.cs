@@ -186,4 +186,20 @@ public class Issue5VehicleTests : GameTest
         Buttons(true);
         Assert.True(Of(bike, "BodyBike").GetComponent<NavMeshObstacle>().enabled);
     }
+
+    [Fact]
+    public void WithoutGroundABikeExitDropsTheRiderFreeOfTheBike()
+    {
+        BikeControl bike = Bike(new Vector3(3, 0, 0));
+        At(1, -2);
+        Frames();
+        ai.EnterExitButton();
+        WalkUntil("Enter Bike");
+        ai.EnterAnimOptionsBike(2);
+        ai.transform.parent = bike.transform; // as the bike package holds its rider
+        ground.enabled = false;
+        ai.EnterExitButton();
+        Assert.False(ai.GetComponent<BikeAnimation>().enabled || animator.GetBool("BikeEnter") || bike.activeControl || Driving);
+        Assert.Null(ai.transform.parent);
+    }
 }

@@ -441,7 +441,8 @@ namespace UnityStandardAssets.Characters.ThirdPerson
 
         public void EnterExitButton()
         {
-            if (BikeAnimation.isRagdoll)
+            // targets is empty during an exit animation, until the vehicle triggers come in again.
+            if (BikeAnimation.isRagdoll || targets.Count == 0)
                 return;
 
             CalculateNearestTarget();
@@ -824,6 +825,9 @@ namespace UnityStandardAssets.Characters.ThirdPerson
                 if (Physics.Raycast(targetBike.position, targetBike.up, out hit, 5f))
                     transform.position = hit.point;
 
+                bikeAnimation.enabled = false;
+                transform.parent = null;
+                GetComponent<Animator>().SetBool("BikeEnter", false);
                 OpenCharacterComponents();
                 ResetOptions();
                 obstacleBike.enabled = true;
