@@ -10,10 +10,10 @@ public class CharacterMenu : MonoBehaviour
     private void Awake()
     {
         // Once a character has been chosen, later launches skip this screen and go straight to the
-        // saved garage, unless isComeOtherScene is set.
+        // saved garage, or to GarageMenu while none is saved, unless isComeOtherScene is set.
         if (PlayerPrefsX.GetBool("CharacterSelected") && !isComeOtherScene)
         {
-            SceneManager.LoadScene(PlayerPrefs.GetString("SelectedGarageName"));
+            SceneManager.LoadScene(PlayerPrefsX.GetBool("isSelectedGarage") ? PlayerPrefs.GetString("SelectedGarageName") : "GarageMenu");
         }
     }
     //Karakter seçince, seçtiği garajda ki carspawna gider.

@@ -18,7 +18,7 @@ public class RotateGameObject : MonoBehaviour {
         {
             // Local mode spins only about transform.up using rot_speed_x. rot_speed_y and
             // rot_speed_z are ignored.
-            transform.RotateAroundLocal(transform.up, Time.fixedDeltaTime * rot_speed_x);
+            transform.RotateAroundLocal(transform.up, Time.fixedDeltaTime * rot_speed_x * Mathf.Deg2Rad);
         }
         else
         {

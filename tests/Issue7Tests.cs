@@ -145,7 +145,7 @@ public class Issue7Tests : GarageScene
         var world = Add<RotateGameObject>("World");
         var local = Add<RotateGameObject>("Local");
         (icon.transform.rotation, world.transform.rotation, world.rot_speed_y) = (tilt, tilt, 40);
-        (local.local, local.rot_speed_x) = (true, Mathf.PI / 4);
+        (local.local, local.rot_speed_x) = (true, 45);
         var lens = Add<_LensCamera>("Camera");
         lens.transform.position = V(0, 3, 0);
         lens.lf = new[] { Add<LensFlare>("Sun"), Add<LensFlare>("Lamp") };
