@@ -54,6 +54,9 @@ public class PaintCar : MonoBehaviour
     public void ExitPaintingCar(Material bodyMaterial, GameObject body)
     {
         texturePainter.AllRemoveBrushes();
+        // The last baked texture is let go with the paint mode.
+        if (bodyMaterial.mainTexture != originalTex)
+            Destroy(bodyMaterial.mainTexture);
         bodyMaterial.mainTexture = originalTex;
         TexturePainter.isPainting = false;
         ChangeCamera(true, body.transform.parent.gameObject);

@@ -311,7 +311,10 @@ public class Issue4Tests : GarageScene
         PaintCar.originalTex.SetPixel(0, 0, new Color(0, 1, 0));
         painter.LoadLastSavedTexture();
         Assert.Equal(Color.black, PaintCar.originalTex.GetPixel(0, 0));
+        var baked = painter.baseMaterial.mainTexture;
         menu.PaintBack();
+        Frames();
+        Assert.True(baked == null);
         Assert.True(Human.activeSelf && menu.HumanControllers_Obj.activeSelf && MainCamera.activeSelf);
         Assert.False(menu.CarPaint_Obj.activeSelf || TexturePainter.isPainting || carCam.activeSelf);
         Assert.Same(PaintCar.originalTex, Body.GetComponent<MeshRenderer>().material.mainTexture);
