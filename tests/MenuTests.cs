@@ -8,7 +8,7 @@ using uCPf;
 using Xunit;
 
 /// <summary>The garage with its menu, phone, paint, buy, note and fade objects wired as the scene holds them.</summary>
-public class Issue4Tests : GarageScene
+public class MenuTests : GarageScene
 {
     Menu menu;
     PaintCar paint;

@@ -8,8 +8,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs J18-J22.
-public class Issue7Tests : GarageScene
+// Splines and birds, the car body merge, effects, shadow samples and helpers.
+public class SplinesEffectsAndHelpersTests : GarageScene
 {
     static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 

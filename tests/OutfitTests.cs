@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class Issue3OutfitTests : GameTest
+public class OutfitTests : GameTest
 {
     static GameObject Piece(string name) => GameObject.Find("MainMale_Free").GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
     static bool Shown(string name) => Piece(name).activeSelf;

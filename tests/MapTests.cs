@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Modes (J10), car spawn (J13) and driving helpers (J15) in a map.
-public class Issue5MapTests : GameTest
+// Modes, car spawn and driving helpers in a map.
+public class MapTests : GameTest
 {
     static GameObject Asset(string name) { GameObject prefab = Make(name); Host.MakeAsset(prefab); return prefab; }
 

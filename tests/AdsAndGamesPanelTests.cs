@@ -9,17 +9,17 @@ using Xunit;
 using Ads = ReklamSikligiAyarlama;
 
 /// <summary>
-/// Ads (J16) and the other games panel (J17). The list's fixed address is reached through the
+/// Ads and the other games panel. The list's fixed address is reached through the
 /// list server's stand-in, set as this process's proxy while a test runs.
 /// </summary>
-public class Issue6Tests : GarageScene, IDisposable
+public class AdsAndGamesPanelTests : GarageScene, IDisposable
 {
     const string Site = "http://www.ixvotra.example/";
     readonly IWebProxy savedProxy = HttpClient.DefaultProxy;
     readonly string folder;
     readonly GameListServer server;
 
-    public Issue6Tests()
+    public AdsAndGamesPanelTests()
     {
         folder = Directory.CreateDirectory(Path.Combine(DataPath, "site")).FullName;
         server = new GameListServer(folder);

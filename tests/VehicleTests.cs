@@ -3,14 +3,14 @@ using UnityEngine.AI;
 using UnityStandardAssets.Characters.ThirdPerson;
 using Xunit;
 
-// J14 in a map: ground, vehicles with DetectBody on their body trigger, the character.
-public class Issue5VehicleTests : GameTest
+// Getting in and out of vehicles in a map: ground, vehicles with DetectBody on their body trigger, the character.
+public class VehicleTests : GameTest
 {
     readonly BoxCollider ground;
     readonly AICharacterControl ai;
     readonly Animator animator;
 
-    public Issue5VehicleTests()
+    public VehicleTests()
     {
         BikeAnimation.isRagdoll = Phone.isOpenPhone = false;
         ground = Add<BoxCollider>("Ground");

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue3GarageTests : GarageScene
+public class GarageTests : GarageScene
 {
     Text Note => Object.FindObjectOfType<TextNote>().GetComponent<Text>();
 
@@ -90,7 +90,7 @@ public class Issue3GarageTests : GarageScene
     }
 }
 
-public class Issue3GarageSelectTests : GameTest
+public class GarageSelectTests : GameTest
 {
     GarageSelect select;
     GameObject lock1, lock2;
