@@ -328,8 +328,8 @@ namespace UnityStandardAssets.Characters.ThirdPerson
             steerInput = playerCar.steerInput;
             // Moves the look point sideways by the current steer input, -1 to 1 in local x, so the
             // head turns into the turn, smoothed by the Lerp.
-            var School = new Vector3(steerInput, LookPos.localPosition.y, LookPos.localPosition.z);
-            LookPos.localPosition = Vector3.Lerp(LookPos.localPosition, School, Time.deltaTime);
+            var steeredLookPos = new Vector3(steerInput, LookPos.localPosition.y, LookPos.localPosition.z);
+            LookPos.localPosition = Vector3.Lerp(LookPos.localPosition, steeredLookPos, Time.deltaTime);
         }
         #endregion
 
@@ -537,11 +537,10 @@ namespace UnityStandardAssets.Characters.ThirdPerson
                 if (doorOffset < 0f)
                     doorOffset = 0f;
             }
-            var yeken = hand.position;
-            yeken = new Vector3(hand.position.x, door.position.y, hand.position.z);
+            var handAtDoorHeight = new Vector3(hand.position.x, door.position.y, hand.position.z);
             // Turns the door so it faces away from the hand, measured level at the door's height,
             // so the door seems pushed by the hand. doorOffset is then added on top.
-            door.rotation = Quaternion.LookRotation(door.position - yeken);
+            door.rotation = Quaternion.LookRotation(door.position - handAtDoorHeight);
             door.localEulerAngles = new Vector3(0f, door.localEulerAngles.y + doorOffset, 0f);
             // localEulerAngles y is always in the range 0 to 360. Values between 90 and 180 are
             // clamped to 90, fully open. Values between 180 and 360, meaning swung the wrong way,
