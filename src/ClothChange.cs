@@ -16,11 +16,6 @@ public class ClothChange : MonoBehaviour {
 
     public ReflectionProbe reflectionProbe;
 
-    /// <summary>
-    /// The saved index per category lives in PlayerPrefs under the category name.
-    /// </summary>
-    private static Dictionary<string, int> bg;
-
     private Dictionary<string, GameObject> clothes = new Dictionary<string, GameObject>();
     private string mainObject = "Male";
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -27,7 +26,6 @@ public class Menu : MonoBehaviour
     public Color bodyTextureColor;
     public GameObject Desert2, SnowyMountain;
     public Text MoneyText;
-    static Dictionary<string, int> ej;
     void Start()
     {
         oyunURL = settings.OyunURL;
