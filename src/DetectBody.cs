@@ -10,7 +10,7 @@ public class DetectBody : MonoBehaviour {
 	public List<Transform > childs = new List<Transform>();
 
 	void Start () {
-		DeleteUnusedChilds();
+		CollectUsedChilds();
 	}
 
     /// <summary>
@@ -26,7 +26,7 @@ public class DetectBody : MonoBehaviour {
 			countDetect -= 1;
 		}                      
 	}
-	void DeleteUnusedChilds(){
+	void CollectUsedChilds(){
 		// Searches from the root, so the whole vehicle hierarchy is included, this object among
 		// them.
 		Transform[] allChildren = transform.root.GetComponentsInChildren<Transform>();
