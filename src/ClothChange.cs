@@ -91,8 +91,8 @@ public class ClothChange : MonoBehaviour {
     /// scene state until a clash rule hides them.
     /// </summary>
     void GetClothes() {
-        int clothIndex = transform.Find(mainObject).childCount;
-        for (int i = 0; i < clothIndex; i++) {
+        int categoryCount = transform.Find(mainObject).childCount;
+        for (int i = 0; i < categoryCount; i++) {
             Transform clothCategory = transform.Find(mainObject).GetChild(i);
             if (clothCategory.childCount > 0 && clothCategory.name != "Body") {
                 for (int j = 0; j < clothCategory.childCount; j++) {
@@ -116,12 +116,12 @@ public class ClothChange : MonoBehaviour {
         for (int i = 0; i < passiveClothes.Length; i++) {
             // Removing the last two characters turns "Hats_2" into "Hats". This only works when
             // the number is a single digit.
-            string deleteNumber = passiveClothes[i].Remove(passiveClothes[i].Length - 2);
+            string category = passiveClothes[i].Remove(passiveClothes[i].Length - 2);
             // Only the category's saved piece clears its saved index; hiding another leaves it.
-            if (!deleteNumber.Contains("Body") && passiveClothes[i] == deleteNumber + "_" + (PlayerPrefs.GetInt(deleteNumber) + 1)) {
+            if (!category.Contains("Body") && passiveClothes[i] == category + "_" + (PlayerPrefs.GetInt(category) + 1)) {
                 // Saving 3 points the category past its pieces in a 3-piece set, so GetClothes
                 // shows none of them on the next load.
-                PlayerPrefs.SetInt(deleteNumber, 3);
+                PlayerPrefs.SetInt(category, 3);
             }
             clothes[passiveClothes[i]].SetActive(false);
         }
