@@ -10,7 +10,7 @@ public class SkinnedMeshCombiner : MonoBehaviour {
     }
 
     void Combine() {
-        SkinnedMeshRenderer[] skinnedMeshFilters = GetComponentsInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer[] skinnedMeshRenderers = GetComponentsInChildren<SkinnedMeshRenderer>();
         // BoneWeight list
         List<Transform> boneList = new List<Transform>();
         List<BoneWeight> boneWeights = new List<BoneWeight>();
@@ -18,27 +18,27 @@ public class SkinnedMeshCombiner : MonoBehaviour {
         List <CombineInstance> combineInstances = new List<CombineInstance> ();
         List <Texture2D> textures = new List<Texture2D>();
         int subMeshCount = 0;
-        foreach (var sf in skinnedMeshFilters)
+        foreach (var sf in skinnedMeshRenderers)
         {
-            // Counts submeshes, but the vertex array below is filled per renderer.
+            // Counts submeshes, but vertexCounts below is filled per renderer.
             subMeshCount= subMeshCount + sf.sharedMesh.subMeshCount;
         }
-        int[] vertices = new int[subMeshCount];
-        int b = 0;
-        for (int i = 0; i < skinnedMeshFilters.Length; i++) {
-            SkinnedMeshRenderer SmeshRenderer = skinnedMeshFilters[i];
+        int[] vertexCounts = new int[subMeshCount];
+        int boneOffset = 0;
+        for (int i = 0; i < skinnedMeshRenderers.Length; i++) {
+            SkinnedMeshRenderer SmeshRenderer = skinnedMeshRenderers[i];
             BoneWeight[] sourceWeights = SmeshRenderer.sharedMesh.boneWeights;
             foreach (var sourceWeight in sourceWeights) {
                 BoneWeight bw = sourceWeight;
                 // Shifts bone indices by the number of bones collected so far. For example, after
                 // a mesh with 20 bones, the next mesh's bone 0 becomes 20.
-                bw.boneIndex0 += b; 
-                bw.boneIndex1 += b; 
-                bw.boneIndex2 += b; 
-                bw.boneIndex3 += b; 
+                bw.boneIndex0 += boneOffset; 
+                bw.boneIndex1 += boneOffset; 
+                bw.boneIndex2 += boneOffset; 
+                bw.boneIndex3 += boneOffset; 
                 boneWeights.Add(bw);
             }
-            b += SmeshRenderer.bones.Length;
+            boneOffset += SmeshRenderer.bones.Length;
             foreach (var bone in SmeshRenderer.bones)
                 boneList.Add(bone);
 
@@ -53,7 +53,7 @@ public class SkinnedMeshCombiner : MonoBehaviour {
             }
             CombineInstance ci = new CombineInstance();
             ci.mesh = SmeshRenderer.sharedMesh;
-            vertices[i] = ci.mesh.vertexCount;
+            vertexCounts[i] = ci.mesh.vertexCount;
             // The merged mesh lies in this object's local space, as its bind poses take it.
             ci.transform = transform.worldToLocalMatrix * SmeshRenderer.transform.localToWorldMatrix;
             combineInstances.Add(ci);
@@ -76,27 +76,27 @@ public class SkinnedMeshCombiner : MonoBehaviour {
         Rect[] packingResult = texture.PackTextures(textures.ToArray(), 0);
 
         Vector2[] uvs = r.sharedMesh.uv;
-        Vector2[] uvs1 = new Vector2[uvs.Length];
+        Vector2[] packedUvs = new Vector2[uvs.Length];
 
-        int j1 = 0;
-        int j = 0;
-        for (int i = 0; i < uvs1.Length; i++)
+        int meshIndex = 0;
+        int meshStart = 0;
+        for (int i = 0; i < packedUvs.Length; i++)
         {
             // Moves to the next source mesh once its vertex count is passed. For example, with
             // counts 100 and 50, vertices 100 to 149 use rect 1.
-            if (i >= vertices[j1]+j)
+            if (i >= vertexCounts[meshIndex]+meshStart)
             {
-                j = j + vertices[j1];
-                j1 = j1+1;
+                meshStart = meshStart + vertexCounts[meshIndex];
+                meshIndex = meshIndex+1;
             }
             // Remaps the original 0–1 UVs into that mesh's rectangle in the atlas.
-            uvs1[i].x = Mathf.Lerp(packingResult[j1].xMin, packingResult[j1].xMax, uvs[i].x);
-            uvs1[i].y = Mathf.Lerp(packingResult[j1].yMin, packingResult[j1].yMax, uvs[i].y);
+            packedUvs[i].x = Mathf.Lerp(packingResult[meshIndex].xMin, packingResult[meshIndex].xMax, uvs[i].x);
+            packedUvs[i].y = Mathf.Lerp(packingResult[meshIndex].yMin, packingResult[meshIndex].yMax, uvs[i].y);
         }
         Material mat = Resources.Load("_matMale") as Material;
         // Changes the shared loaded material asset, so every user of _matMale gets this texture.
         mat.mainTexture = texture;
-        r.sharedMesh.uv = uvs1;
+        r.sharedMesh.uv = packedUvs;
         r.sharedMaterial = mat; 
         r.bones = boneList.ToArray();
         r.sharedMesh.boneWeights = boneWeights.ToArray();
