@@ -1,5 +1,4 @@
 using System.Collections;
-using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -101,11 +100,10 @@ public class TexturePainter : MonoBehaviour
 
             brushColor.a = brushSize * 2;
 
-            GameObject brushObject = brushObj;
-            brushObject.transform.parent = brushContainer.transform;
-            brushObject.transform.localPosition = uvWorldPosition;
-            brushObject.transform.localScale = Vector3.one * brushSize;
-            brushObject.transform.rotation = Quaternion.Euler(0, 0, brushRotation);
+            brushObj.transform.parent = brushContainer.transform;
+            brushObj.transform.localPosition = uvWorldPosition;
+            brushObj.transform.localScale = Vector3.one * brushSize;
+            brushObj.transform.rotation = Quaternion.Euler(0, 0, brushRotation);
 
             if(mode == Painter_BrushMode.PAINT)
                 FollowBrush();
@@ -176,7 +174,6 @@ public class TexturePainter : MonoBehaviour
     public void LoadTexture() //Brushlar biterken ve GeriAl yapılırken bu fonksiyon çalışır. Her Brush/Decal eklendiğinde bu fonksiyondan geçer, apply yapar
     {
         brushCounter = 0;
-        DateTime start = DateTime.Now;
         // ReadPixels reads from the active RenderTexture, so it must be set first and cleared
         // afterwards.
         RenderTexture.active = canvasTexture;
@@ -247,8 +244,8 @@ public class TexturePainter : MonoBehaviour
         if (brushList.Count < 2 || oneClickBrush)
             return;
         Vector3 dif = brushList[brushList.Count - 2].transform.position - brushList[brushList.Count - 1].transform.position; // listede her bir öncekine bakar
-        float rotateController = (float)(Mathf.Atan2(dif.y, dif.x) * Mathf.Rad2Deg);
-        brushList[brushList.Count - 1].transform.rotation = Quaternion.AngleAxis(rotateController, Vector3.forward);
+        float angle = Mathf.Atan2(dif.y, dif.x) * Mathf.Rad2Deg;
+        brushList[brushList.Count - 1].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
     }
 
     /// <summary>
