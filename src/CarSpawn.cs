@@ -19,7 +19,7 @@ public class CarSpawn : MonoBehaviour
         if (ModeManager.usingMode == "Normal" || ModeManager.usingMode == "Night")
         {
             // Offset four units right so the bike does not overlap the car.
-            GameObject newBike = Instantiate(Bikes[HumanController.SelectedBike], transform.position + Vector3.right * 4f, Quaternion.identity);
+            Instantiate(Bikes[HumanController.SelectedBike], transform.position + Vector3.right * 4f, Quaternion.identity);
         }
 
         RCCCamera.GetComponent<RCC_Camera>().SetPlayerCar(newCar);

@@ -17,7 +17,6 @@ public class FPS : MonoBehaviour {
         // 50.
         deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
         float fps = 1.0f / deltaTime;
-        string text = fps.ToString();
-        FPStext.text = text;
+        FPStext.text = fps.ToString();
     }
 }

@@ -8,7 +8,6 @@ public class ShortSoundPlay : MonoBehaviour
     /// </summary>
     void Play()
     {
-        AudioSource _audioSource = GetComponent<AudioSource>();
-        _audioSource.Play();
+        GetComponent<AudioSource>().Play();
     }
 }

@@ -33,7 +33,7 @@ using UnityEngine;
 			{
 				for (int j = 0; j < items.Length; ++j,++currentNo)
 				{
-					Transform item = Instantiate(items[j]) as Transform;
+					Transform item = Instantiate(items[j]);
 					Vector3 position = spline.GetPoint(currentNo * stepSize);
 					item.transform.localPosition = position;
 
