@@ -13,7 +13,7 @@ public class CharacterMenu : MonoBehaviour
         // saved garage, or to GarageMenu while none is saved, unless isComeOtherScene is set.
         if (PlayerPrefsX.GetBool("CharacterSelected") && !isComeOtherScene)
         {
-            SceneManager.LoadScene(PlayerPrefsX.GetBool("isSelectedGarage") ? PlayerPrefs.GetString("SelectedGarageName") : "GarageMenu");
+            SelectChar();
         }
     }
     //Karakter seçince, seçtiği garajda ki carspawna gider.
