@@ -92,7 +92,8 @@ public class OutfitTests : GameTest
         {
             change = Dressed("MainMale");
             var beard = change.GetComponentsInChildren<SkinnedMeshRenderer>(true).First(r => r.name == "Beards_2");
-            (bare, beard.sharedMaterial.mainTexture) = ((int)beard.transform.localPosition.x, null);
+            bare = (int)beard.transform.localPosition.x;
+            beard.sharedMaterial.mainTexture = null;
         };
         SceneManager.LoadScene("City");
         Frames(2);
